@@ -78,6 +78,12 @@ namespace Talvirel.Windows.Forms
 		}
 		#endregion // ctor / dtor
 
+		[STAThread]
+		static void Main()
+		{
+			Application.Run(new MdiParent());
+		}
+
 		
 
 		#region methods

@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 
 using Talvirel.Windows.Forms;
-using MagicLibrary;
 namespace Talvirel.Xml.Editors
 {
 	public class InternetExplorerRss : System.Windows.Forms.UserControl, IRssFeedDataAdaptorRssView
