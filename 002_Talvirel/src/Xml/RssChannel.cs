@@ -82,9 +82,10 @@ namespace Talvirel.Xml
 			writer.WriteStartElement("rss");
 			writer.WriteAttributeString("version", "2.0");
 			writer.WriteStartElement("channel");
-			Write(writer, "title", _title);
-			Write(writer, "link", _link);
-			Write(writer, "description", _description);
+			// RSS 2.0 requires these three, so they are written even when empty.
+			writer.WriteElementString("title", _title);
+			writer.WriteElementString("link", _link);
+			writer.WriteElementString("description", _description);
 
 			foreach (RssItem item in _items)
 			{

@@ -99,25 +99,54 @@ namespace Talvirel.Windows.Forms.Actions
 			foreach (Component item in _items)
 			{
 				MenuItem menuItem = item as MenuItem;
-				if (menuItem != null)
+				if (menuItem == null)
 				{
-					menuItem.Checked = _checked;
-					menuItem.Enabled = _enabled;
-					menuItem.Visible = _visible;
-					menuItem.Text = _text;
-					menuItem.Shortcut = _shortcut;
+					Update((ToolBarButton)item);
 					continue;
 				}
 
-				ToolBarButton button = (ToolBarButton)item;
-				button.Pushed = _checked;
-				button.Enabled = _enabled;
-				button.Visible = _visible;
-				button.ToolTipText = _hint;
-				button.ImageIndex = _imageIndex;
-				if (_actionList.ShowTextOnToolBar)
-					button.Text = _text;
+				Update(menuItem);
+				MenuItem parent = menuItem.Parent as MenuItem;
+				if (parent != null)
+				{
+					parent.Popup -= new EventHandler(OnParentPopup);
+					parent.Popup += new EventHandler(OnParentPopup);
+				}
 			}
+		}
+
+		/// <summary>
+		/// Mono shows an MDI parent's menu as copies of its items, made once for each child window,
+		/// and a copy keeps the Popup handlers of its original. When such a copy of a bound item's
+		/// parent opens, the copies of the bound items, found by their text, are brought in step.
+		/// </summary>
+		private void OnParentPopup(object sender, EventArgs e)
+		{
+			foreach (MenuItem menuItem in ((MenuItem)sender).MenuItems)
+			{
+				if (menuItem.Text == _text)
+					Update(menuItem);
+			}
+		}
+
+		private void Update(MenuItem menuItem)
+		{
+			menuItem.Checked = _checked;
+			menuItem.Enabled = _enabled;
+			menuItem.Visible = _visible;
+			menuItem.Text = _text;
+			menuItem.Shortcut = _shortcut;
+		}
+
+		private void Update(ToolBarButton button)
+		{
+			button.Pushed = _checked;
+			button.Enabled = _enabled;
+			button.Visible = _visible;
+			button.ToolTipText = _hint;
+			button.ImageIndex = _imageIndex;
+			if (_actionList.ShowTextOnToolBar)
+				button.Text = _text;
 		}
 	}
 }
