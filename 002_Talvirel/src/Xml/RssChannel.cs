@@ -146,13 +146,5 @@ namespace Talvirel.Xml
 			get { return _category; }
 			set { _category = value; OnPropertyChanged("Category"); }
 		}
-
-		/// <summary>
-		/// The collection editor lists the items by this text.
-		/// </summary>
-		public override string ToString()
-		{
-			return Title;
-		}
 	}
 }

@@ -43,7 +43,6 @@ namespace Talvirel.Windows.Forms
 
 		private void _opmlDocument_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			_propertyGrid.Refresh();
 			Dirty = true;
 		}
 
