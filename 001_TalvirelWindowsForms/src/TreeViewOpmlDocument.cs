@@ -35,6 +35,12 @@ namespace Talvirel.Windows.Forms
 
     private System.ComponentModel.IContainer components;
 
+    /// <summary>
+    /// Above zero while this tree changes the document itself and places the nodes on its own; the
+    /// document's change events are then left to the other views of the document.
+    /// </summary>
+    private int _ownChanges;
+
 
     public TreeViewOpmlDocument(System.ComponentModel.IContainer container)
     {
@@ -156,19 +162,27 @@ namespace Talvirel.Windows.Forms
       // document and the node added to the matching tree collection.
       TreeNodeOpmlOutline node = CreateTreeNode(outline, true);
 
-      if (parent != null) 
+      _ownChanges++;
+      try
       {
-        parent.OpmlOutlineItem.Items.Add(outline);
-        parent.Nodes.Add(node);
-      }
-      else 
-      {
-        _document.Body.Items.Add(outline);
-        _rootCollection.Add(node);
-      }
+        if (parent != null) 
+        {
+          parent.OpmlOutlineItem.Items.Add(outline);
+          parent.Nodes.Add(node);
+        }
+        else 
+        {
+          _document.Body.Items.Add(outline);
+          _rootCollection.Add(node);
+        }
 
-      if (url != null)
-        node.OpmlOutlineItem.Type = "text/x-opml";
+        if (url != null)
+          node.OpmlOutlineItem.Type = "text/x-opml";
+      }
+      finally
+      {
+        _ownChanges--;
+      }
 
       return node;
     }
@@ -179,21 +193,28 @@ namespace Talvirel.Windows.Forms
       // is ignored, which covers Delete pressed with nothing selected.
       if ((node != null) && !(node.Nodes.Equals(_rootCollection)))
       {
-        TreeNodeOpmlOutline parent = node.Parent as TreeNodeOpmlOutline;
+        _ownChanges++;
+        try
+        {
+          TreeNodeOpmlOutline parent = node.Parent as TreeNodeOpmlOutline;
 
-        // A parent that is the Document root has no outline, so top-level items are removed from
-        // the document body instead.
-        if ((parent != null) && !(parent.Nodes.Equals(_rootCollection)))
-        {
-          parent.OpmlOutlineItem.Items.Remove(node.OpmlOutlineItem );
-          parent.Nodes.Remove(node);
+          // A parent that is the Document root has no outline, so top-level items are removed from
+          // the document body instead.
+          if ((parent != null) && !(parent.Nodes.Equals(_rootCollection)))
+          {
+            parent.OpmlOutlineItem.Items.Remove(node.OpmlOutlineItem );
+            parent.Nodes.Remove(node);
+          }
+          else
+          {
+            _document.Body.Items.Remove(node.OpmlOutlineItem);
+            // Detaches the node from whichever collection holds it, the Document root's included.
+            node.Remove();
+          }
         }
-        else
+        finally
         {
-          _document.Body.Items.Remove(node.OpmlOutlineItem);
-          // this.Nodes.Remove does nothing for a node held inside the Document root. node.Remove
-          // would detach it from whichever collection holds it.
-          this.Nodes.Remove(node);
+          _ownChanges--;
         }
       }
     }
@@ -230,62 +251,70 @@ namespace Talvirel.Windows.Forms
 
       TreeNodeOpmlOutline tNode;
 
-      switch (action)
+      _ownChanges++;
+      try
       {
-        case DragDropActions.FavFav:
+        switch (action)
+        {
+          case DragDropActions.FavFav:
 
-          tNode = opmlTarget.Parent as TreeNodeOpmlOutline;
+            tNode = opmlTarget.Parent as TreeNodeOpmlOutline;
 
-          if (tNode != null)
-          {
-            // The node is detached before it is re-added, because a TreeNode cannot sit in two
-            // collections at once.
-            DeleteNode(sourceNode);
-            tNode.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
-            // The outline is appended to the model, but the node is inserted before the target.
-            // The tree order and the saved order can therefore differ until the folder is
-            // repopulated.
-            if (tNode.IsExpanded)
-              tNode.Nodes.Insert(tNode.Nodes.IndexOf(opmlTarget), sourceNode);
+            if (tNode != null)
+            {
+              // The node is detached before it is re-added, because a TreeNode cannot sit in two
+              // collections at once.
+              DeleteNode(sourceNode);
+              tNode.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
+              // The outline is appended to the model, but the node is inserted before the target.
+              // The tree order and the saved order can therefore differ until the folder is
+              // repopulated.
+              if (tNode.IsExpanded)
+                tNode.Nodes.Insert(tNode.Nodes.IndexOf(opmlTarget), sourceNode);
+              else
+                tNode.Expand();
+            }
             else
-              tNode.Expand();
-          }
-          else
-          {
+            {
+              DeleteNode(sourceNode);
+              _rootCollection.Add(sourceNode);
+              _document.Body.Items.Add(sourceNode.OpmlOutlineItem);
+            }
+
+            break;
+          case DragDropActions.FoFo:
+
+            DeleteNode(sourceNode);
+            opmlTarget.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
+            // The moved node is put first in the tree but appended last in the model.
+            if (opmlTarget.IsExpanded)
+              opmlTarget.Nodes.Insert(0, sourceNode);
+            else
+              opmlTarget.Expand();
+            break;
+
+          case DragDropActions.FavFo:
+
+            DeleteNode(sourceNode);
+            opmlTarget.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
+            if (opmlTarget.IsExpanded)
+              opmlTarget.Nodes.Insert(0, sourceNode);
+            else
+              opmlTarget.Expand();
+            break;
+
+          case DragDropActions.FoRoot:
+          case DragDropActions.FavRoot:
+
             DeleteNode(sourceNode);
             _rootCollection.Add(sourceNode);
             _document.Body.Items.Add(sourceNode.OpmlOutlineItem);
-          }
-
-          break;
-        case DragDropActions.FoFo:
-
-          DeleteNode(sourceNode);
-          opmlTarget.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
-          // The moved node is put first in the tree but appended last in the model.
-          if (opmlTarget.IsExpanded)
-            opmlTarget.Nodes.Insert(0, sourceNode);
-          else
-            opmlTarget.Expand();
-          break;
-
-        case DragDropActions.FavFo:
-
-          DeleteNode(sourceNode);
-          opmlTarget.OpmlOutlineItem.Items.Add(sourceNode.OpmlOutlineItem);
-          if (opmlTarget.IsExpanded)
-            opmlTarget.Nodes.Insert(0, sourceNode);
-          else
-            opmlTarget.Expand();
-          break;
-
-        case DragDropActions.FoRoot:
-        case DragDropActions.FavRoot:
-
-          DeleteNode(sourceNode);
-          _rootCollection.Add(sourceNode);
-          _document.Body.Items.Add(sourceNode.OpmlOutlineItem);
-          break;
+            break;
+        }
+      }
+      finally
+      {
+        _ownChanges--;
       }
     }
     #endregion
@@ -373,6 +402,9 @@ namespace Talvirel.Windows.Forms
 
     private void DocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+      if (_ownChanges > 0)
+        return;
+
       // Document change events may be raised on another thread. The node is looked up on the
       // calling thread, but it is applied on the UI thread.
       if (this.InvokeRequired)
