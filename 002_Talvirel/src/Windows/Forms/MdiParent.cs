@@ -169,6 +169,7 @@ namespace Talvirel.Windows.Forms
 						frmOpml.MdiParent = this;
 						frmOpml.WindowState = FormWindowState.Maximized;
 						frmOpml.Closing += new CancelEventHandler(OnChildClosing);
+						frmOpml.Closed += new EventHandler(OnChildClosed);
 						childWindow = frmOpml;
 						break;
 
@@ -177,6 +178,7 @@ namespace Talvirel.Windows.Forms
 						childWinRss.MdiParent = this;
 						childWinRss.WindowState = FormWindowState.Maximized;
 						childWinRss.Closing += new CancelEventHandler(OnChildClosing);
+						childWinRss.Closed += new EventHandler(OnChildClosed);
 						childWindow = childWinRss;
 						break;
 				}
@@ -661,6 +663,15 @@ namespace Talvirel.Windows.Forms
 
 			if (url == "about:blank")
 				return;
+		}
+
+		/// <summary>
+		/// Mono raises no MdiChildActivate when the last child closes, so the active window is taken
+		/// again here.
+		/// </summary>
+		private void OnChildClosed(object sender, EventArgs e)
+		{
+			OnMdiChildActivate(EventArgs.Empty);
 		}
 
 		private void OnChildClosing(object sender, System.ComponentModel.CancelEventArgs e)
