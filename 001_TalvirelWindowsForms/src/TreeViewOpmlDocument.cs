@@ -167,6 +167,9 @@ namespace Talvirel.Windows.Forms
       {
         if (parent != null) 
         {
+          // The folder's nodes are filled before the outline joins them, so that filling them
+          // later does not put the new node's twin in its place.
+          parent.Expand();
           parent.OpmlOutlineItem.Items.Add(outline);
           parent.Nodes.Add(node);
         }
