@@ -87,6 +87,21 @@ namespace Talvirel.Tests
 			Assert.True(condition());
 		}
 
+		/// <summary>
+		/// The file's text, or empty while it is missing or still being written.
+		/// </summary>
+		internal static string Read(string path)
+		{
+			try
+			{
+				return File.ReadAllText(path);
+			}
+			catch (IOException)
+			{
+				return string.Empty;
+			}
+		}
+
 		internal string Write(string name, string text)
 		{
 			string path = Path.Combine(Folder, name);

@@ -179,7 +179,7 @@ namespace Talvirel.Tests
 
 			Menu("_mnuViewRefresh").PerformClick();
 
-			WaitFor(() => File.Exists("rssfeed.html") && File.ReadAllText("rssfeed.html").Contains("Second"));
+			WaitFor(() => Read("rssfeed.html").Contains("Second"));
 			Assert.Contains("<title>Loop Feed</title>", File.ReadAllText("rssfeed.xml"));
 		}
 
