@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using Talvirel.Windows.Forms;
 using Talvirel.Xml;
@@ -183,6 +184,54 @@ namespace Talvirel.Tests
 			Assert.Contains("<title>Loop Feed</title>", File.ReadAllText("rssfeed.xml"));
 		}
 
+		/// <summary>
+		/// Mono's copy of a top menu item, shown while a child is maximized (0 is the child's icon),
+		/// opened as a user does.
+		/// </summary>
+		private MenuItem OpenCopy(int index)
+		{
+			Menu active = (Menu)typeof(Form).GetProperty("ActiveMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_form, null);
+			MenuItem copy = active.MenuItems[index];
+			typeof(MenuItem).GetMethod("OnPopup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(copy, new object[] { EventArgs.Empty });
+			return copy;
+		}
+
+		private void SwitchThroughWindowList(int number)
+		{
+			foreach (MenuItem item in OpenCopy(3).MenuItems)
+				if (item.Text.StartsWith("&" + number + " "))
+					item.PerformClick();
+			Pump();
+		}
+
+		[Fact]
+		public void ActionsFollowTheWindowSwitchedTo()
+		{
+			Start();
+			Menu("_mnuFileNew").MenuItems[1].PerformClick();
+			Pump();
+			((RssChannel)Active.Object).Title = "Shown";
+			Menu("_mnuFileNew").MenuItems[0].PerformClick();
+			Pump();
+
+			// Mono raises no event for this switch; a click into the window raises its Activated.
+			SwitchThroughWindowList(1);
+			typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_form.ActiveMdiChild, new object[] { EventArgs.Empty });
+			WaitFor(() => Read("rssfeed.xml").Contains("<title>Shown</title>"));
+
+			SwitchThroughWindowList(2);
+			foreach (MenuItem item in OpenCopy(1).MenuItems)
+				if (item.Text == "Save")
+					Assert.False(item.Enabled);
+
+			SwitchThroughWindowList(1);
+			WhenShown<Form>(box => box.DialogResult = DialogResult.No);
+			Menu("_mnuFileClose").PerformClick();
+			Pump();
+			Assert.IsType<FormWindowKindOpml>(Assert.Single(_form.MdiChildren));
+			WaitFor(() => Read("rssfeed.xml").Contains("<opml"));
+		}
+
 		[Fact]
 		public void CloseAsksForAChangedDocumentAndCancelKeepsItOpen()
 		{
@@ -208,6 +257,10 @@ namespace Talvirel.Tests
 				Open(Write("feed" + i + ".xml", Feed));
 			MenuItem recents = Menu("_mnuFileRecents");
 			Assert.Equal(9, recents.MenuItems.Count);
+			Assert.Equal("0 " + Path.Combine(Folder, "feed9.xml"), recents.MenuItems[0].Text);
+			foreach (MenuItem item in OpenCopy(1).MenuItems)
+				if (item.Text == recents.Text)
+					recents = item;
 			Assert.Equal("0 " + Path.Combine(Folder, "feed9.xml"), recents.MenuItems[0].Text);
 
 			recents.MenuItems[8].PerformClick();

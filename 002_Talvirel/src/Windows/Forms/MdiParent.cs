@@ -170,6 +170,7 @@ namespace Talvirel.Windows.Forms
 						frmOpml.WindowState = FormWindowState.Maximized;
 						frmOpml.Closing += new CancelEventHandler(OnChildClosing);
 						frmOpml.Closed += new EventHandler(OnChildClosed);
+						frmOpml.Activated += new EventHandler(OnChildActivated);
 						childWindow = frmOpml;
 						break;
 
@@ -179,6 +180,7 @@ namespace Talvirel.Windows.Forms
 						childWinRss.WindowState = FormWindowState.Maximized;
 						childWinRss.Closing += new CancelEventHandler(OnChildClosing);
 						childWinRss.Closed += new EventHandler(OnChildClosed);
+						childWinRss.Activated += new EventHandler(OnChildActivated);
 						childWindow = childWinRss;
 						break;
 				}
@@ -427,7 +429,8 @@ namespace Talvirel.Windows.Forms
 			_actRefresh.Enabled = false;
 
 			// The transform and the navigation run on a thread-pool thread. The Refresh action is
-			// re-enabled right after the work is queued, not when it finishes.
+			// re-enabled right after the work is queued, not when it finishes, so a refresh queued
+			// meanwhile waits in RefreshViewImp for the one that runs.
 			ThreadPool.QueueUserWorkItem(new WaitCallback(RefreshViewImp));
 
 			_actRefresh.Enabled = true;
@@ -435,6 +438,7 @@ namespace Talvirel.Windows.Forms
 
 		private void RefreshViewImp(object state)
 		{
+			Monitor.Enter(_refreshLock);
 			Cursor.Current = Cursors.WaitCursor;
 			try
 			{
@@ -464,6 +468,7 @@ namespace Talvirel.Windows.Forms
 			finally
 			{
 				Cursor.Current = Cursors.Default;
+				Monitor.Exit(_refreshLock);
 			}
 		}
 
@@ -513,6 +518,7 @@ namespace Talvirel.Windows.Forms
 
 			_cmOpenFile.MenuItems.Add(_mnuFileOpen.CloneMenu());
 			_cmOpenFile.MenuItems.Add(_mnuFileOpenRemote.CloneMenu());
+			_mnuFile.Popup += new EventHandler(OnFileMenuPopup);
 
 			// new action state
 			QueryUIStatus();
@@ -531,6 +537,7 @@ namespace Talvirel.Windows.Forms
 
 		private void OnActionExecuted(object sender, EventArgs e)
 		{
+			OnChildActivated(this, EventArgs.Empty);
 			if(sender.Equals(_actNew))
 			{
 				// Uses the first declared WindowKind, matching the default item of the New
@@ -596,7 +603,27 @@ namespace Talvirel.Windows.Forms
 			QueryUIStatus();
 		}
 
+		/// <summary>
+		/// Mono shows the File menu of a maximized child as a copy made when that child opened, and
+		/// the copy keeps this handler. When it opens, the active window is taken again, and the
+		/// copy's Recent Files is brought in step.
+		/// </summary>
+		private void OnFileMenuPopup(object sender, EventArgs e)
+		{
+			OnChildActivated(sender, e);
+			foreach (MenuItem menuItem in ((MenuItem)sender).MenuItems)
+			{
+				if (menuItem.Text == _mnuFileRecents.Text && menuItem != _mnuFileRecents)
+				{
+					menuItem.MenuItems.Clear();
+					foreach (MenuItem recent in _mnuFileRecents.MenuItems)
+						menuItem.MenuItems.Add(recent.CloneMenu());
+				}
+			}
+		}
+
 		private IChildWindow _activeWindow;
+		private object _refreshLock = new object();
 
 		private System.Windows.Forms.MenuItem menuItem4;
 		private System.Windows.Forms.MenuItem _mnuWindowCascade;
@@ -663,6 +690,17 @@ namespace Talvirel.Windows.Forms
 
 			if (url == "about:blank")
 				return;
+		}
+
+		/// <summary>
+		/// Under Mono, a switch to another child raises at most that child's Activated, never
+		/// MdiChildActivate, and often nothing, as through the Window list; so the active window is
+		/// taken again here, when the File menu opens and before each action.
+		/// </summary>
+		private void OnChildActivated(object sender, EventArgs e)
+		{
+			if (_activeWindow != this.ActiveMdiChild)
+				OnMdiChildActivate(EventArgs.Empty);
 		}
 
 		/// <summary>
