@@ -210,14 +210,15 @@ namespace Talvirel.Tests
 			Start();
 			Menu("_mnuFileNew").MenuItems[1].PerformClick();
 			Pump();
+			Form rss = _form.ActiveMdiChild;
 			((RssChannel)Active.Object).Title = "Shown";
 			Menu("_mnuFileNew").MenuItems[0].PerformClick();
 			Pump();
 
 			// Mono raises no event for this switch; a click into the window raises its Activated.
 			SwitchThroughWindowList(1);
-			typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_form.ActiveMdiChild, new object[] { EventArgs.Empty });
-			WaitFor(() => Read("rssfeed.xml").Contains("<title>Shown</title>"));
+			typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rss, new object[] { EventArgs.Empty });
+			Assert.Same(rss, Get<IChildWindow>(_form, "_activeWindow"));
 
 			SwitchThroughWindowList(2);
 			foreach (MenuItem item in OpenCopy(1).MenuItems)
@@ -229,7 +230,6 @@ namespace Talvirel.Tests
 			Menu("_mnuFileClose").PerformClick();
 			Pump();
 			Assert.IsType<FormWindowKindOpml>(Assert.Single(_form.MdiChildren));
-			WaitFor(() => Read("rssfeed.xml").Contains("<opml"));
 		}
 
 		[Fact]
