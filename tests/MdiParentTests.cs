@@ -202,6 +202,8 @@ namespace Talvirel.Tests
 				if (item.Text.StartsWith("&" + number + " "))
 					item.PerformClick();
 			Pump();
+			// Mono raises no event for this switch, and DoEvents raises no Idle.
+			Application.RaiseIdle(EventArgs.Empty);
 		}
 
 		[Fact]
@@ -215,15 +217,12 @@ namespace Talvirel.Tests
 			Menu("_mnuFileNew").MenuItems[0].PerformClick();
 			Pump();
 
-			// Mono raises no event for this switch; a click into the window raises its Activated.
 			SwitchThroughWindowList(1);
-			typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rss, new object[] { EventArgs.Empty });
 			Assert.Same(rss, Get<IChildWindow>(_form, "_activeWindow"));
+			Assert.True(Get<ToolBarButton>(_form, "_tbSave").Enabled);
 
 			SwitchThroughWindowList(2);
-			foreach (MenuItem item in OpenCopy(1).MenuItems)
-				if (item.Text == "Save")
-					Assert.False(item.Enabled);
+			Assert.False(Get<ToolBarButton>(_form, "_tbSave").Enabled);
 
 			SwitchThroughWindowList(1);
 			WhenShown<Form>(box => box.DialogResult = DialogResult.No);

@@ -170,7 +170,6 @@ namespace Talvirel.Windows.Forms
 						frmOpml.WindowState = FormWindowState.Maximized;
 						frmOpml.Closing += new CancelEventHandler(OnChildClosing);
 						frmOpml.Closed += new EventHandler(OnChildClosed);
-						frmOpml.Activated += new EventHandler(OnChildActivated);
 						childWindow = frmOpml;
 						break;
 
@@ -180,7 +179,6 @@ namespace Talvirel.Windows.Forms
 						childWinRss.WindowState = FormWindowState.Maximized;
 						childWinRss.Closing += new CancelEventHandler(OnChildClosing);
 						childWinRss.Closed += new EventHandler(OnChildClosed);
-						childWinRss.Activated += new EventHandler(OnChildActivated);
 						childWindow = childWinRss;
 						break;
 				}
@@ -519,6 +517,7 @@ namespace Talvirel.Windows.Forms
 			_cmOpenFile.MenuItems.Add(_mnuFileOpen.CloneMenu());
 			_cmOpenFile.MenuItems.Add(_mnuFileOpenRemote.CloneMenu());
 			_mnuFile.Popup += new EventHandler(OnFileMenuPopup);
+			Application.Idle += new EventHandler(OnChildActivated);
 
 			// new action state
 			QueryUIStatus();
@@ -531,13 +530,13 @@ namespace Talvirel.Windows.Forms
 
 		protected override void OnClosed(EventArgs e)
 		{
+			Application.Idle -= new EventHandler(OnChildActivated);
 			ExchangeSettings(true);
 			base.OnClosed(e);
 		}
 
 		private void OnActionExecuted(object sender, EventArgs e)
 		{
-			OnChildActivated(this, EventArgs.Empty);
 			if(sender.Equals(_actNew))
 			{
 				// Uses the first declared WindowKind, matching the default item of the New
@@ -605,12 +604,10 @@ namespace Talvirel.Windows.Forms
 
 		/// <summary>
 		/// Mono shows the File menu of a maximized child as a copy made when that child opened, and
-		/// the copy keeps this handler. When it opens, the active window is taken again, and the
-		/// copy's Recent Files is brought in step.
+		/// the copy keeps this handler. When it opens, the copy's Recent Files is brought in step.
 		/// </summary>
 		private void OnFileMenuPopup(object sender, EventArgs e)
 		{
-			OnChildActivated(sender, e);
 			foreach (MenuItem menuItem in ((MenuItem)sender).MenuItems)
 			{
 				if (menuItem.Text == _mnuFileRecents.Text && menuItem != _mnuFileRecents)
@@ -693,9 +690,9 @@ namespace Talvirel.Windows.Forms
 		}
 
 		/// <summary>
-		/// Under Mono, a switch to another child raises at most that child's Activated, never
-		/// MdiChildActivate, and often nothing, as through the Window list; so the active window is
-		/// taken again here, when the File menu opens and before each action.
+		/// Under Mono, a switch to another child raises no MdiChildActivate, and often nothing at
+		/// all, as through the Window list; so the active window is taken again whenever the
+		/// application goes idle.
 		/// </summary>
 		private void OnChildActivated(object sender, EventArgs e)
 		{
