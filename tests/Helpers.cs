@@ -76,6 +76,8 @@ namespace Talvirel.Tests
 			for (int i = 0; i < 5; i++)
 			{
 				Application.DoEvents();
+				// Mono's DoEvents raises no Idle, which the message loop would.
+				Application.RaiseIdle(EventArgs.Empty);
 				Thread.Sleep(20);
 			}
 		}

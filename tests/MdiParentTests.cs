@@ -202,8 +202,6 @@ namespace Talvirel.Tests
 				if (item.Text.StartsWith("&" + number + " "))
 					item.PerformClick();
 			Pump();
-			// Mono raises no event for this switch, and DoEvents raises no Idle.
-			Application.RaiseIdle(EventArgs.Empty);
 		}
 
 		[Fact]

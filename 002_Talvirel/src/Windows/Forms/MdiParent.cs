@@ -169,7 +169,6 @@ namespace Talvirel.Windows.Forms
 						frmOpml.MdiParent = this;
 						frmOpml.WindowState = FormWindowState.Maximized;
 						frmOpml.Closing += new CancelEventHandler(OnChildClosing);
-						frmOpml.Closed += new EventHandler(OnChildClosed);
 						childWindow = frmOpml;
 						break;
 
@@ -178,7 +177,6 @@ namespace Talvirel.Windows.Forms
 						childWinRss.MdiParent = this;
 						childWinRss.WindowState = FormWindowState.Maximized;
 						childWinRss.Closing += new CancelEventHandler(OnChildClosing);
-						childWinRss.Closed += new EventHandler(OnChildClosed);
 						childWindow = childWinRss;
 						break;
 				}
@@ -690,23 +688,14 @@ namespace Talvirel.Windows.Forms
 		}
 
 		/// <summary>
-		/// Under Mono, a switch to another child raises no MdiChildActivate, and often nothing at
-		/// all, as through the Window list; so the active window is taken again whenever the
-		/// application goes idle.
+		/// Under Mono, a switch to another child, or the close of the last one, raises no
+		/// MdiChildActivate, and a switch through the Window list raises nothing at all; so the
+		/// active window is taken again whenever the application goes idle.
 		/// </summary>
 		private void OnChildActivated(object sender, EventArgs e)
 		{
 			if (_activeWindow != this.ActiveMdiChild)
 				OnMdiChildActivate(EventArgs.Empty);
-		}
-
-		/// <summary>
-		/// Mono raises no MdiChildActivate when the last child closes, so the active window is taken
-		/// again here.
-		/// </summary>
-		private void OnChildClosed(object sender, EventArgs e)
-		{
-			OnMdiChildActivate(EventArgs.Empty);
 		}
 
 		private void OnChildClosing(object sender, System.ComponentModel.CancelEventArgs e)
