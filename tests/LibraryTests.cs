@@ -142,9 +142,13 @@ namespace Talvirel.Tests
 		public void OrganizeCreatesRenamesMovesAndDeletesAndClosingSavesIt()
 		{
 			string details = null;
+			Exception renameNothing = null;
+			int topLevel = 0;
 			WhenShown<FavoritesManageDialog>(dialog =>
 			{
 				TreeViewOpmlDocument tree = Get<TreeViewOpmlDocument>(dialog, "_tvFavorites");
+				tree.SelectedNode = null;
+				renameNothing = Record.Exception(() => Call(tree, "OnKeyUp", new KeyEventArgs(Keys.F2)));
 				Get<Button>(dialog, "_btCreateFolder").PerformClick();
 				TreeNodeOpmlOutline created = (TreeNodeOpmlOutline)tree.Nodes[2];
 				created.EndEdit(true);
@@ -155,10 +159,14 @@ namespace Talvirel.Tests
 				Call(tree, "MoveNode", tree.Nodes[0], created);
 				tree.SelectedNode = tree.Nodes[0];
 				Call(tree, "OnKeyUp", new KeyEventArgs(Keys.Delete));
+				Call(tree, "MoveNode", created, created.Nodes[0]);
+				topLevel = Favorites.Body.Items.Count;
 				dialog.Close();
 			});
 			Adaptor.ShowOrganizeFavoriteDialog();
 
+			Assert.Null(renameNothing);
+			Assert.Equal(1, topLevel);
 			Assert.Contains("Name: Renamed", details);
 			Assert.Equal(1, Get<TreeViewOpmlDocument>(_form, "_favorites").Nodes.Count);
 			_form.Dispose();

@@ -115,17 +115,30 @@ namespace Talvirel.Tests
 		}
 
 		[Fact]
-		public void DeleteRemovesATopLevelNodeUnderTheDocumentRoot()
+		public void DocumentRootTakesTopLevelDeletesMovesAndNewFolders()
 		{
 			OpmlDocument document = new OpmlDocument(new Uri(Write("a.opml", Opml)));
 			TreeViewOpmlDocument tree = View(document, ViewStyle.Document);
 			TreeNode root = tree.Nodes[0];
 			Assert.Equal("Feeds", root.Text);
+			root.Nodes[0].Expand();
+
+			Call(tree, "MoveNode", root.Nodes[0].Nodes[0], root.Nodes[1]);
+
+			Assert.Equal("One", document.Body.Items[3].Text);
+			Assert.Equal(1, Count(tree.Nodes, "One"));
 
 			tree.DeleteNode((TreeNodeOpmlOutline)root.Nodes[1]);
 
-			Assert.Equal(2, document.Body.Items.Count);
+			Assert.Equal(3, document.Body.Items.Count);
 			Assert.Equal(0, Count(tree.Nodes, "Other"));
+
+			OpmlOutline folder = new OpmlOutline();
+			folder.Text = "New";
+			tree.CreateNewFolder((TreeNodeOpmlOutline)root, folder);
+
+			Assert.Same(folder, document.Body.Items[3]);
+			Assert.Equal(1, Count(tree.Nodes, "New"));
 		}
 
 		[Fact]

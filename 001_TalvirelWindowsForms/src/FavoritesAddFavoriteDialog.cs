@@ -55,16 +55,17 @@ namespace Talvirel.Windows.Forms {
 		}
 
 		private void _btNewFolder_Click( object sender, EventArgs e ) {
-			FavoritesNewFolderDialog newFolderDialog = new FavoritesNewFolderDialog();
-			if ( newFolderDialog.ShowDialog() != DialogResult.OK) {
-				return;
+			using ( FavoritesNewFolderDialog newFolderDialog = new FavoritesNewFolderDialog() ) {
+				if ( newFolderDialog.ShowDialog() != DialogResult.OK) {
+					return;
+				}
+				OpmlOutline opmlOutline = new OpmlOutline();
+				opmlOutline.Text = newFolderDialog.Title;
+				// With nothing selected, a null parent is passed, so the folder goes at the top level.
+				TreeNodeOpmlOutline treeNodeOpmlOutline = this._tvOutline.CreateNewFolder( this._tvOutline.SelectedNode as TreeNodeOpmlOutline, opmlOutline );
+				treeNodeOpmlOutline.EnsureVisible();
+				this._tvOutline.SelectedNode = treeNodeOpmlOutline;
 			}
-			OpmlOutline opmlOutline = new OpmlOutline();
-			opmlOutline.Text = newFolderDialog.Title;
-			// With nothing selected, a null parent is passed, so the folder goes at the top level.
-			TreeNodeOpmlOutline treeNodeOpmlOutline = this._tvOutline.CreateNewFolder( this._tvOutline.SelectedNode as TreeNodeOpmlOutline, opmlOutline );
-			treeNodeOpmlOutline.EnsureVisible();
-			this._tvOutline.SelectedNode = treeNodeOpmlOutline;
 		}
 
 		private void OnDescTextChanged( object sender, EventArgs e ) {

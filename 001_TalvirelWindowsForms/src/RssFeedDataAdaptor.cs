@@ -48,26 +48,31 @@ namespace Talvirel.Windows.Forms
 
     public void ShowOrganizeFavoriteDialog()
     {
-      new FavoritesManageDialog(_favorites).ShowDialog();
+      using (FavoritesManageDialog dialog = new FavoritesManageDialog(_favorites))
+        dialog.ShowDialog();
     }
 
     public void ShowNewFavoriteDialog()
     {
-      FavoritesAddFavoriteDialog dialog   = new FavoritesAddFavoriteDialog();
-      dialog.InitializeView(_favorites);
+      using (FavoritesAddFavoriteDialog dialog   = new FavoritesAddFavoriteDialog())
+      {
+        dialog.InitializeView(_favorites);
 
-      if (dialog.ShowDialog() != DialogResult.OK) return;
+        if (dialog.ShowDialog() != DialogResult.OK) return;
 
-      DisplayFeed(dialog.Favorite);
+        DisplayFeed(dialog.Favorite);
+      }
     }
 
     public void ShowEditFavoriteDialog(OpmlOutlineFavorite favorite)
     {
-      FavoritesAddFavoriteDialog dialog   = new FavoritesAddFavoriteDialog();
-      dialog.InitializeView(_favorites);
-      dialog.Favorite = favorite;
+      using (FavoritesAddFavoriteDialog dialog   = new FavoritesAddFavoriteDialog())
+      {
+        dialog.InitializeView(_favorites);
+        dialog.Favorite = favorite;
       
-      dialog.ShowDialog();
+        dialog.ShowDialog();
+      }
     }
 
     #region Properties

@@ -165,7 +165,8 @@ namespace Talvirel.Windows.Forms
       _ownChanges++;
       try
       {
-        if (parent != null) 
+        // A parent that is the Document root has no outline, so the folder goes to the document body.
+        if ((parent != null) && !(parent.Nodes.Equals(_rootCollection))) 
         {
           // The folder's nodes are filled before the outline joins them, so that filling them
           // later does not put the new node's twin in its place.
@@ -233,6 +234,10 @@ namespace Talvirel.Windows.Forms
 
       TreeNodeOpmlOutline opmlTarget = targetNode as TreeNodeOpmlOutline;
 
+      // A folder dropped into its own subtree would become its own descendant, so nothing moves.
+      for (TreeNode parent = targetNode; parent != null; parent = parent.Parent)
+        if (parent == sourceNode)
+          return;
 
       if (!sourceNode.IsFolder && (opmlTarget != null) && !opmlTarget.IsFolder)
             action = DragDropActions.FavFav;
@@ -263,7 +268,8 @@ namespace Talvirel.Windows.Forms
 
             tNode = opmlTarget.Parent as TreeNodeOpmlOutline;
 
-            if (tNode != null)
+            // The Document root has no outline, so a drop beside a top-level item goes to the body.
+            if ((tNode != null) && !(tNode.Nodes.Equals(_rootCollection)))
             {
               // The node is detached before it is re-added, because a TreeNode cannot sit in two
               // collections at once.
@@ -408,12 +414,11 @@ namespace Talvirel.Windows.Forms
       if (_ownChanges > 0)
         return;
 
-      // Document change events may be raised on another thread. The node is looked up on the
-      // calling thread, but it is applied on the UI thread.
+      // Document change events may be raised on another thread. The node is looked up and
+      // applied on the UI thread.
       if (this.InvokeRequired)
       {
-        this.Invoke(new DocumentPropertyChangedDelegate(OnDocumentPropertyChanged), 
-          new object[]{sender, FindNodeRecursive(sender as OpmlOutline, Nodes), e});
+        this.Invoke(new PropertyChangedEventHandler(DocumentPropertyChanged), new object[]{sender, e});
       }
       else
       {
@@ -497,8 +502,8 @@ namespace Talvirel.Windows.Forms
           e.Handled = true;
           break;
         case Keys.F2:
-          // F2 with no selection throws here.
-          SelectedNode.BeginEdit();
+          if (SelectedNode != null)
+            SelectedNode.BeginEdit();
           e.Handled = true;
           break;
       }
@@ -511,7 +516,10 @@ namespace Talvirel.Windows.Forms
       TreeNodeOpmlOutline node = e.Node as TreeNodeOpmlOutline;
 
       if (node == null || node.OpmlOutlineItem == null)
+      {
+        base.OnBeforeExpand (e);
         return;
+      }
 
       // Outlines of type text/x-opml never expand. All other nodes have their placeholder removed
       // and are refilled from the model.
@@ -525,12 +533,12 @@ namespace Talvirel.Windows.Forms
           node.RemoveDummyNode();
 
           // check for prepopulation
-          if (e.Node.Nodes.Count == node.OpmlOutlineItem.Items.Count) 
-            return;
-
-          // repopulate child elements
-          node.Nodes.Clear();
-          Populate(e.Node.Nodes, node.OpmlOutlineItem.Items);
+          if (e.Node.Nodes.Count != node.OpmlOutlineItem.Items.Count) 
+          {
+            // repopulate child elements
+            node.Nodes.Clear();
+            Populate(e.Node.Nodes, node.OpmlOutlineItem.Items);
+          }
         }
         catch (Exception)
         {
@@ -615,6 +623,10 @@ namespace Talvirel.Windows.Forms
         {
           components.Dispose();
         }
+
+        // A disposed tree no longer follows the document it showed.
+        if (_document != null)
+          _document.PropertyChanged -= new PropertyChangedEventHandler(DocumentPropertyChanged);
       }
 
       base.Dispose( disposing );
