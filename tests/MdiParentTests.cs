@@ -244,6 +244,17 @@ namespace Talvirel.Tests
 			Pump();
 			Assert.Empty(_form.MdiChildren);
 			Assert.False(Menu("_mnuFileClose").Enabled);
+
+			Menu("_mnuFileNew").MenuItems[1].PerformClick();
+			Pump();
+			Active.Dirty = true;
+			WhenShown<Form>(box =>
+			{
+				WhenShown<Form>(save => save.DialogResult = DialogResult.Cancel);
+				box.DialogResult = DialogResult.Yes;
+			});
+			Menu("_mnuFileClose").PerformClick();
+			Assert.Single(_form.MdiChildren);
 		}
 
 		[Fact]
@@ -300,15 +311,30 @@ namespace Talvirel.Tests
 		}
 
 		[Fact]
+		public void TreeNodeOpmlRemovesOnlyItsPlaceholder()
+		{
+			MdiParent.TreeNodeOpml node = new MdiParent.TreeNodeOpml("Leaf");
+			node.RemoveDummyNode();
+			node.AddDummyNode();
+			node.RemoveDummyNode();
+			Assert.Empty(node.Nodes);
+		}
+
+		[Fact]
 		public void ExitWritesSettingsThatTheNextStartRestores()
 		{
 			Start();
 			string path = Write("feed.xml", Feed);
 			Open(path);
+			((RssChannel)Active.Object).Title = "Saved on exit";
+			Open(Write("list.opml", "<opml><head><title>T</title></head><body/></opml>"));
+			Get<MdiParent.FormSettings>(_form, "_settings").ProxySettings.NetworkCredential = new NetworkCredential("proxy", "secret");
 			_form.DesktopBounds = new Rectangle(40, 50, 700, 500);
 			Rectangle bounds = _form.DesktopBounds;
+			WhenShown<Form>(box => box.DialogResult = DialogResult.Yes);
 			Menu("menuItem11").PerformClick();
-			Assert.True(File.Exists("MdiParent_settings.bin"));
+			Assert.Equal("Saved on exit", new RssChannel(new Uri(path), null).Title);
+			Assert.DoesNotContain("secret", File.ReadAllText("MdiParent_settings.bin"));
 
 			Start();
 			Assert.Equal(bounds, _form.DesktopBounds);

@@ -95,8 +95,8 @@ namespace Talvirel.Windows.Forms
 				Uri uri = new Uri(location);
 
 				// The child kind comes from the extension of the absolute URI, and only ".opml"
-				// and ".xml" are matched, case-sensitively. Any other extension gives null, and
-				// the following Open call then throws into the catch below.
+				// and ".xml" are matched, in any case. Any other extension gives null, and the
+				// following Open call then throws into the catch below.
 				IChildWindow childWnd = CreateChildWindow(uri.AbsoluteUri);
 
 				childWnd.Open(uri);
@@ -142,7 +142,7 @@ namespace Talvirel.Windows.Forms
 		private IChildWindow CreateChildWindow(string path)
 		{
 			IChildWindow childWindow = null;
-			string ext = System.IO.Path.GetExtension(path);
+			string ext = System.IO.Path.GetExtension(path).ToLowerInvariant();
 
 			if (ext == ".opml")
 			{
@@ -225,23 +225,23 @@ namespace Talvirel.Windows.Forms
 			}
 		}
 
-		private void SaveChannelLocal()
+		private void SaveChannelLocal(IChildWindow window)
 		{
 			// An empty Filename marks a document that has no local path yet, either new or opened
 			// from the web, so the user is asked for one.
-			if (_activeWindow.Filename == string.Empty)
+			if (window.Filename == string.Empty)
 			{
 				SaveFileDialog saveFileDialog = new SaveFileDialog();
 				saveFileDialog.Filter = _fileDialogFilter;
 				saveFileDialog.RestoreDirectory = true;
 
-				if (_activeWindow.GetType() == typeof(FormWindowKindOpml))
+				if (window.GetType() == typeof(FormWindowKindOpml))
 				{
 					// Filter indexes are 1-based and follow the order in _fileDialogFilter: 1 is
 					// opml and 2 is rss.
 					saveFileDialog.FilterIndex = 1;
 				}
-				else if (_activeWindow.GetType() == typeof(FormWindowKindRss))
+				else if (window.GetType() == typeof(FormWindowKindRss))
 				{
 					saveFileDialog.FilterIndex = 2;
 				}
@@ -249,32 +249,33 @@ namespace Talvirel.Windows.Forms
 				if (saveFileDialog.ShowDialog () != DialogResult.OK)
 					return;
 
-				_activeWindow.Filename = saveFileDialog.FileName;
+				window.Filename = saveFileDialog.FileName;
 			}
 
-			_activeWindow.Object.Save(_activeWindow.Filename);
+			window.Object.Save(window.Filename);
 		
-			UpdateRecentFileList(_activeWindow.Filename);
+			UpdateRecentFileList(window.Filename);
 			// Dirty is cleared only after a successful save. If the user cancels the dialog, the
 			// method returns early and Dirty stays set.
-			_activeWindow.Dirty = false;
+			window.Dirty = false;
 		}
 
 		private void OpenChannelNet()
 		{
 			try
 			{
-				FormOpenUrl formOpenUrl = new FormOpenUrl();
+				using (FormOpenUrl formOpenUrl = new FormOpenUrl())
+				{
+					if (formOpenUrl.ShowDialog() != DialogResult.OK)
+						return;
 
-				if (formOpenUrl.ShowDialog() != DialogResult.OK)
-					return;
-
-				Cursor = Cursors.WaitCursor;
-				IChildWindow childWin = CreateChildWindow(formOpenUrl.WindowKind);
-				childWin.Open(formOpenUrl.Uri);
-				childWin.Filename = string.Empty;
-				childWin.Refresh();
-				childWin.Show();
+					Cursor = Cursors.WaitCursor;
+					IChildWindow childWin = CreateChildWindow(formOpenUrl.WindowKind);
+					childWin.Open(formOpenUrl.Uri);
+					childWin.Filename = string.Empty;
+					childWin.Refresh();
+					childWin.Show();
+				}
 			}
 			catch (Exception)
 			{
@@ -287,18 +288,20 @@ namespace Talvirel.Windows.Forms
 
 		private void PublishChannel()
 		{
-			FormPublish formPublish = new FormPublish();
-			if (formPublish.ShowDialog() != DialogResult.OK)
-				return;
+			using (FormPublish formPublish = new FormPublish())
+			{
+				if (formPublish.ShowDialog() != DialogResult.OK)
+					return;
 
-            try
-            {
-				_activeWindow.Object.Publish(formPublish.Uri, null, "POST", formPublish.NetworkCredential);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
+				try
+				{
+					_activeWindow.Object.Publish(formPublish.Uri, null, "POST", formPublish.NetworkCredential);
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show(ex.Message);
+				}
+			}
 		}
 
 		private void CloseChannel()
@@ -310,8 +313,8 @@ namespace Talvirel.Windows.Forms
 
 		private void ShowAboutDialog()
 		{
-			FormAbout frmAbout = new FormAbout();
-			frmAbout.ShowDialog();
+			using (FormAbout frmAbout = new FormAbout())
+				frmAbout.ShowDialog();
 		}
 
 		private FormSettings _settings;
@@ -424,10 +427,10 @@ namespace Talvirel.Windows.Forms
 		{
 			_actRefresh.Enabled = false;
 
-			// The transform and the navigation run on a thread-pool thread. The Refresh action is
-			// re-enabled right after the work is queued, not when it finishes, so a refresh queued
-			// meanwhile waits in RefreshViewImp for the one that runs.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(RefreshViewImp));
+			// The transform and the navigation touch the browser controls and the cursor, so they
+			// are queued to this form's thread and run after the current event. The Refresh action
+			// is re-enabled right after the work is queued, not when it finishes.
+			BeginInvoke(new WaitCallback(RefreshViewImp), new object[] { null });
 
 			_actRefresh.Enabled = true;
 		}
@@ -547,7 +550,7 @@ namespace Talvirel.Windows.Forms
 			}
 			else if (sender.Equals(_actSaveLocal))
 			{
-				SaveChannelLocal();
+				SaveChannelLocal(_activeWindow);
 			}
 			else if (sender.Equals(_actOpenRemote))
 			{
@@ -705,12 +708,13 @@ namespace Talvirel.Windows.Forms
 			if (!child.Dirty)
 				return;
 
-			// Yes saves through SaveChannelLocal, which acts on _activeWindow rather than on the
-			// closing child. Cancel sets e.Cancel, which keeps the window open.
+			// Yes saves the closing child; if its save dialog is cancelled it stays dirty, and like
+			// Cancel, e.Cancel keeps the window open.
 			switch(MessageBox.Show("Would you like to save your changes?", "Save", MessageBoxButtons.YesNoCancel))
 			{
 				case DialogResult.Yes:
-					SaveChannelLocal();
+					SaveChannelLocal(child);
+					e.Cancel = child.Dirty;
 					break;
 				case DialogResult.No:
 					break;
@@ -1303,7 +1307,7 @@ namespace Talvirel.Windows.Forms
 			{
 				// The dummy is removed only when it is the single child node. It marks a node
 				// whose children have not been filled in yet.
-				if ((this.Nodes.Count == 1) & (this.Nodes[0].Text == "@@Dummy@@") )
+				if ((this.Nodes.Count == 1) && (this.Nodes[0].Text == "@@Dummy@@") )
 					this.Nodes[0].Remove ();
 			}
 			#endregion // methods
@@ -1358,6 +1362,8 @@ namespace Talvirel.Windows.Forms
 			public class NetworkCredentialInfo
 			{
 				private string _user;
+				// The proxy password is kept for the session only, never written to the settings file.
+				[NonSerialized]
 				private string _password;
 				private string _domain;
 				private Uri _uri;
