@@ -332,7 +332,7 @@ namespace Talvirel.Tests
 			_form.DesktopBounds = new Rectangle(40, 50, 700, 500);
 			Rectangle bounds = _form.DesktopBounds;
 			WhenShown<Form>(box => box.DialogResult = DialogResult.Yes);
-			Menu("menuItem11").PerformClick();
+			Menu("_mnuFileExit").PerformClick();
 			Assert.Equal("Saved on exit", new RssChannel(new Uri(path), null).Title);
 			Assert.DoesNotContain("secret", File.ReadAllText("MdiParent_settings.bin"));
 

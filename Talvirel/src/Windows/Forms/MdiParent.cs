@@ -36,7 +36,7 @@ namespace Talvirel.Windows.Forms
 		private System.Windows.Forms.ToolBarButton _tbPublish;
 		private System.Windows.Forms.ToolBarButton _tbRefresh;
 		private System.Windows.Forms.MenuItem menuItem8;
-		private System.Windows.Forms.MenuItem menuItem11;
+		private System.Windows.Forms.MenuItem _mnuFileExit;
 		private System.Windows.Forms.MenuItem _mnuFile;
 		private System.Windows.Forms.MenuItem _mnuHelp;
 		private System.Windows.Forms.MenuItem _mnuHelpAbout;
@@ -44,7 +44,7 @@ namespace Talvirel.Windows.Forms
 		private System.Windows.Forms.MenuItem _mnuFileOpen;
 		private System.Windows.Forms.MenuItem _mnuFileSave;
 		private System.Windows.Forms.MenuItem _mnuFilePublish;
-		private System.Windows.Forms.MenuItem _mnuFileExit;
+		private System.Windows.Forms.MenuItem _mnuFileExitSeparator;
 		private System.Windows.Forms.MenuItem _mnuView;
 		private System.Windows.Forms.MenuItem _mnuHelpWebSite;
 		private System.Windows.Forms.ImageList _imageList;
@@ -623,7 +623,7 @@ namespace Talvirel.Windows.Forms
 		private IChildWindow _activeWindow;
 		private object _refreshLock = new object();
 
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem _mnuWindow;
 		private System.Windows.Forms.MenuItem _mnuWindowCascade;
 		private System.Windows.Forms.MenuItem _mnuWindowHorzAlign;
 		private System.Windows.Forms.MenuItem _mnuWindowVertAlign;
@@ -777,7 +777,7 @@ namespace Talvirel.Windows.Forms
 			this._mnuFileOpen = new System.Windows.Forms.MenuItem();
 			this._mnuFileSave = new System.Windows.Forms.MenuItem();
 			this._mnuFilePublish = new System.Windows.Forms.MenuItem();
-			this.menuItem11 = new System.Windows.Forms.MenuItem();
+			this._mnuFileExit = new System.Windows.Forms.MenuItem();
 			this._mnuFileOpenRemote = new System.Windows.Forms.MenuItem();
 			this._mnuFileClose = new System.Windows.Forms.MenuItem();
 			this._mnuHelpAbout = new System.Windows.Forms.MenuItem();
@@ -791,10 +791,10 @@ namespace Talvirel.Windows.Forms
 			this.menuItem8 = new System.Windows.Forms.MenuItem();
 			this.menuItem3 = new System.Windows.Forms.MenuItem();
 			this._mnuFileRecents = new System.Windows.Forms.MenuItem();
-			this._mnuFileExit = new System.Windows.Forms.MenuItem();
+			this._mnuFileExitSeparator = new System.Windows.Forms.MenuItem();
 			this._mnuView = new System.Windows.Forms.MenuItem();
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this._mnuWindow = new System.Windows.Forms.MenuItem();
 			this._mnuWindowCascade = new System.Windows.Forms.MenuItem();
 			this._mnuWindowHorzAlign = new System.Windows.Forms.MenuItem();
 			this._mnuWindowVertAlign = new System.Windows.Forms.MenuItem();
@@ -1100,11 +1100,11 @@ namespace Talvirel.Windows.Forms
 			this._mnuFilePublish.Index = 5;
 			this._mnuFilePublish.Text = "Publish...";
 			// 
-			// menuItem11
+			// _mnuFileExit
 			// 
-			this._actionList.SetAction(this.menuItem11, this._actExit);
-			this.menuItem11.Index = 9;
-			this.menuItem11.Text = "Exit";
+			this._actionList.SetAction(this._mnuFileExit, this._actExit);
+			this._mnuFileExit.Index = 9;
+			this._mnuFileExit.Text = "Exit";
 			// 
 			// _mnuFileOpenRemote
 			// 
@@ -1146,7 +1146,7 @@ namespace Talvirel.Windows.Forms
 			this._mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this._mnuFile,
 																					   this._mnuView,
-																					   this.menuItem4,
+																					   this._mnuWindow,
 																					   this._mnuHelp});
 			// 
 			// _mnuFile
@@ -1161,8 +1161,8 @@ namespace Talvirel.Windows.Forms
 																					 this._mnuFilePublish,
 																					 this.menuItem3,
 																					 this._mnuFileRecents,
-																					 this._mnuFileExit,
-																					 this.menuItem11});
+																					 this._mnuFileExitSeparator,
+																					 this._mnuFileExit});
 			this._mnuFile.Text = "&File";
 			// 
 			// menuItem5
@@ -1188,10 +1188,10 @@ namespace Talvirel.Windows.Forms
 			this._mnuFileRecents.Index = 7;
 			this._mnuFileRecents.Text = "&Recent Files";
 			// 
-			// _mnuFileExit
+			// _mnuFileExitSeparator
 			// 
-			this._mnuFileExit.Index = 8;
-			this._mnuFileExit.Text = "-";
+			this._mnuFileExitSeparator.Index = 8;
+			this._mnuFileExitSeparator.Text = "-";
 			// 
 			// _mnuView
 			// 
@@ -1208,15 +1208,15 @@ namespace Talvirel.Windows.Forms
 			this.menuItem1.MergeOrder = 9;
 			this.menuItem1.Text = "-";
 			// 
-			// menuItem4
+			// _mnuWindow
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.MdiList = true;
-			this.menuItem4.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this._mnuWindow.Index = 2;
+			this._mnuWindow.MdiList = true;
+			this._mnuWindow.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this._mnuWindowCascade,
 																					   this._mnuWindowHorzAlign,
 																					   this._mnuWindowVertAlign});
-			this.menuItem4.Text = "&Window";
+			this._mnuWindow.Text = "&Window";
 			// 
 			// _mnuWindowCascade
 			// 
