@@ -518,7 +518,7 @@ namespace Talvirel.Windows.Forms
 			_cmOpenFile.MenuItems.Add(_mnuFileOpen.CloneMenu());
 			_cmOpenFile.MenuItems.Add(_mnuFileOpenRemote.CloneMenu());
 			_mnuFile.Popup += new EventHandler(OnFileMenuPopup);
-			Application.Idle += new EventHandler(OnChildActivated);
+			Application.Idle += new EventHandler(OnApplicationIdle);
 
 			// new action state
 			QueryUIStatus();
@@ -531,7 +531,7 @@ namespace Talvirel.Windows.Forms
 
 		protected override void OnClosed(EventArgs e)
 		{
-			Application.Idle -= new EventHandler(OnChildActivated);
+			Application.Idle -= new EventHandler(OnApplicationIdle);
 			ExchangeSettings(true);
 			base.OnClosed(e);
 		}
@@ -682,7 +682,7 @@ namespace Talvirel.Windows.Forms
 			LayoutMdi(System.Windows.Forms.MdiLayout.TileVertical);
 		}
 
-		private void _axWebBrowserHtml_BeforeNavigate2(object sender, WebBrowserNavigatingEventArgs e)
+		private void _axWebBrowserHtml_Navigating(object sender, WebBrowserNavigatingEventArgs e)
 		{
 			string url = e.Url.ToString();
 
@@ -695,7 +695,7 @@ namespace Talvirel.Windows.Forms
 		/// MdiChildActivate, and a switch through the Window list raises nothing at all; so the
 		/// active window is taken again whenever the application goes idle.
 		/// </summary>
-		private void OnChildActivated(object sender, EventArgs e)
+		private void OnApplicationIdle(object sender, EventArgs e)
 		{
 			if (_activeWindow != this.ActiveMdiChild)
 				OnMdiChildActivate(EventArgs.Empty);
@@ -1014,7 +1014,7 @@ namespace Talvirel.Windows.Forms
 			this._dockingManager.SetADockingEnable(this._axWebBrowserHtml, false);
 			this._dockingManager.SetCloseButton(this._axWebBrowserHtml, false);
 			this._dockingManager.SetCloseOnHide(this._axWebBrowserHtml, false);
-			this._axWebBrowserHtml.Navigating += new WebBrowserNavigatingEventHandler(this._axWebBrowserHtml_BeforeNavigate2);
+			this._axWebBrowserHtml.Navigating += new WebBrowserNavigatingEventHandler(this._axWebBrowserHtml_Navigating);
 			this._axWebBrowserHtml.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._dockingManager.SetDockingStyle(this._axWebBrowserHtml, System.Windows.Forms.DockStyle.Left);
 			this._dockingManager.SetFullTitle(this._axWebBrowserHtml, "_axWebBrowserHtml");
