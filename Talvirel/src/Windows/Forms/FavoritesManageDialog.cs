@@ -51,7 +51,7 @@ namespace Talvirel.Windows.Forms {
 			opmlOutlineFolder.Text = "New Folder";
 			// Passing a null parent creates the folder at the top level, whatever node is
 			// selected, then opens its label for editing at once.
-			this._tvFavorites.CreateNewFolder( (TreeNodeOpmlOutline)null, opmlOutlineFolder ).BeginEdit ();
+			this._tvFavorites.CreateNewFolder( null, opmlOutlineFolder ).BeginEdit ();
 		}
 
 		private void OnDelete_Click( object sender, EventArgs e ) {

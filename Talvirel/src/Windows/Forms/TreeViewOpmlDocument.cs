@@ -341,25 +341,19 @@ namespace Talvirel.Windows.Forms
       {
         if (item.Type == "text/x-opml")
         {
-          TreeNodeOpmlOutline favorite_node = CreateTreeNode(item, true);
-
-          nodeCollection.Add(favorite_node);
+          nodeCollection.Add(CreateTreeNode(item, true));
           continue;
         }
 
         if (item.Items.Count > 0 && item.Type != "text/x-opml")
         {
-          TreeNodeOpmlOutline folder_node = CreateTreeNode(item, true);
-
-          nodeCollection.Add(folder_node);
+          nodeCollection.Add(CreateTreeNode(item, true));
           continue;
         }
 
         if (_contentType == ContentType.FavoriteFeedsOnly)
         {
-          TreeNodeOpmlOutline feed_node   = CreateTreeNode(item, false);
-
-          nodeCollection.Add(feed_node);
+          nodeCollection.Add(CreateTreeNode(item, false));
           continue;
         }
       }
