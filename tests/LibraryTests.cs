@@ -10,7 +10,7 @@ using Xunit;
 namespace Talvirel.Tests
 {
 	/// <summary>
-	/// The library's jobs, run through the example that hosts it.
+	/// The library's features, run through the example that hosts it.
 	/// </summary>
 	public class LibraryTests : FormTest
 	{
